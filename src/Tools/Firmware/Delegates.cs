@@ -1,0 +1,4 @@
+namespace Automotive_Refrigerant_Config_Pro.Tools.Firmware
+{
+    public delegate void ClearFirmwareRTB_Delegate();
+}

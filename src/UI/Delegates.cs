@@ -1,0 +1,82 @@
+using DevExpress.Xpf.Bars;
+using System;
+using System.Windows.Controls;
+using Xceed.Wpf.Toolkit;
+
+namespace Automotive_Refrigerant_Config_Pro.UI
+{
+    public delegate void UpdateCommandsList_Delegate(string num, string stats, string command);
+    public delegate void UpdateCommandsListPointer_Delegate(int index);
+    public delegate void UpdateProgressBar_Delegate(int val);
+    public delegate void UpdateErrorlogFileGrid_Delegate(string filename,string strtime);
+    public delegate void UpdateBaseInfologFileGrid_Delegate(string filename, string strtime);
+    public delegate void UpdateBumpCalLogFileGrid_Delegate(string filename, string strtime);
+    public delegate void UpdatePeerEventlogFileGrid_Delegate(string filename, string strtime);
+    public delegate void UpdateDatalogFileGrid_Delegate(string filename, string strtime);
+    public delegate void UpdateEventlogFileGrid_Delegate(string filename, string strtime);
+    public delegate void UpdateLastCommandPointer_Delegate(int index);
+    public delegate void ClearCommandList_Delegate();
+    public delegate void AddComboBoxText_Delegate(ComboBox cbox, string str);
+    public delegate string getComboBoxText_Delegate(ComboBox cbox);
+    public delegate int GetComboBoxIndex_Delegate(ComboBox cbox);
+    public delegate int GetComboBoxIndexByValue_Delegate(ComboBox cbox, string value);
+    public delegate void SetComboBoxText_Delegate(ComboBox cbox, string str);
+    public delegate void SetComboBoxIndex_Delegate(ComboBox cbox, int index);
+    public delegate void SetLabelText_Delegate(Label lb, string str);
+    public delegate void SetBarStaticItemText_Delegate(BarStaticItem lb, string str);
+    public delegate void SetDatePickerText_Delegate(DateTimePicker datePicker, string value);
+    public delegate void SetTimePickerText_Delegate(TimePicker timePicker, string value);
+    public delegate void SetTextBox_Delegate(TextBox tb, string str);
+    public delegate void ClearFirmwareRTB_Delegate();
+    public delegate void UpdateFirmwareInfo_Delegate(string msg);
+    public delegate void ClearMRMap();
+    public delegate void ClearDeviceInfoRTB_Delegate();
+    public delegate void ClearCRCRTB_Delegate();
+    public delegate void UpdateCRCRichText_Delegate(string msg);
+    public delegate void ClearComboBox_Delegate(ComboBox cb);
+    public delegate void ClearSensorInstalledList_Delegate();
+    public delegate void ShowGroupBox_Delegate(GroupBox gb,bool Show);
+    public delegate void ShowCheckBox_Delegate(CheckBox cbox, bool Show);
+    public delegate void ShowPanel_Delegate(Panel pn, bool Show);
+    public delegate void ShowRbutton_Delegate(RadioButton rb, bool Show);
+    public delegate void ShowLabel_Delegate(Label lb, bool Show);
+
+    public delegate void ShowButton_Delegate(Button btn, bool Show);
+    public delegate void SelectACommand_Delegate(int index);
+    public delegate void UpdateInstrumentInfo(string msg);
+    public delegate void Instrument_Changed();
+    public delegate void EnableTextBox_Delegate(TextBox tb, bool Enable);
+    public delegate void EnableTab_Delegate(TabControl tb, bool Enable);
+    public delegate void UpdateHexDataGrid_Delegate(System.Data.DataTable dt);
+    public delegate void AddtoSensorInstalledList_Delegate(string sensor);
+    public delegate void WriteRW_RAWVerbose_Delegate(string str);
+    public delegate void UpdateRTBMacro_Delegate(string msg);
+    public delegate void ClearRTBMacro_Delegate();
+    public delegate void TaskHandler(object sender, EventArgs e);
+    public delegate void HideProgressBar_Delegate(bool hide);
+    public delegate string GetCheckBoxText_Delegate(CheckBox cbox);
+    public delegate void UpdateConnectStatusToolTip_Delegate(string msg);   
+    public delegate void EnableBarButton_Delegate(BarButtonItem btn, bool Enable);
+    public delegate void EnableButton_Delegate(Button btn, bool Enable);
+    public delegate void EnableCheckBox_Delegate(CheckBox cbox, bool Enable);
+    public delegate void SetCheckBoxForecolor_Delegate(CheckBox cbox, System.Windows.Media.Color color);
+    public delegate void CheckCheckBox_Delegate(CheckBox cbox, bool check);
+    public delegate bool isCheckBoxChecked_Delegate(CheckBox cbox);
+    public delegate void SetLabelBackColor_Delegate(Label lb, System.Windows.Media.Color colr);
+    public delegate void SetLabelForeColor_Delegate(Label lb, System.Windows.Media.Color colr);
+    public delegate void SetLabelImage_Delegate(Label lb, System.Windows.Controls.Image img);
+    public delegate void SetRTBMacroSelectionStart_Delegate(int start);
+    public delegate void SetRTBMacroSelectionLen_Delegate(int len);
+    public delegate void SetRTBMacroSelectionColor_Delegate(System.Windows.Media.Color Forecolor, System.Windows.Media.Color Backcolor);
+    public delegate int GetRTBMacroLength_Delegate();
+    public delegate string getGroupBoxText_Delegate(GroupBox gb);
+    public delegate string getTexBoxName_Delegate(TextBox tb);
+    public delegate string getTexBox_Delegate(TextBox tb);
+
+    public delegate string GetLabelText_Delegate(Label lb);
+    public delegate void ChangeStatusImage(System.Windows.Controls.Image img, string err);
+    public delegate void CheckRadioButton_Delegate(RadioButton rb, bool Check);
+    public delegate bool isRadioButtonChecked_Delegate(RadioButton rb);
+
+    public delegate void SetLogBoxCaret_Delegate();
+}
