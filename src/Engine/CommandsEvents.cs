@@ -8,6 +8,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Media;
+using static Automotive_Refrigerant_Config_Pro.Engine.FUGScanner.NIR_FUGScanner;
 
 namespace Automotive_Refrigerant_Config_Pro.Engine
 {
