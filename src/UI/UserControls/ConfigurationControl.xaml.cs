@@ -20,6 +20,16 @@ namespace Automotive_Refrigerant_Config_Pro.UI.UserControls
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e) 
         {
+            // Loaded comes again each time the control's tab is shown; the combo boxes are filled
+            // on the first, so the selections that GetConfigurations made stay.
+            if (mainWindow != null)
+            {
+                return;
+            }
+            mainWindow = (MainWindow)Window.GetWindow(this);
+            _guiDelegates = mainWindow._guiDelegates;
+            _e_ = mainWindow._e_;
+            PopulateComboboxFields();
         }
 
         private void clear_config_event(object sender, RoutedEventArgs e)
@@ -42,6 +52,8 @@ namespace Automotive_Refrigerant_Config_Pro.UI.UserControls
             _guiDelegates.SetTextBox(r134a_span_offset_TextBox, string.Empty);
             _guiDelegates.SetTextBox(yf1234_cal_gas_TextBox, string.Empty);
             _guiDelegates.SetTextBox(r134a_cal_gas_TextBox, string.Empty);
+            _guiDelegates.SetTextBox(yf1234_cal_gas_TextBox_edit, string.Empty);
+            _guiDelegates.SetTextBox(r134a_cal_gas_TextBox_edit, string.Empty);
             _guiDelegates.SetTextBox(yf1234_el_value_TextBox, string.Empty);
             _guiDelegates.SetTextBox(r134a_el_value_TextBox, string.Empty);
             _guiDelegates.SetTextBox(r22_el_value_TextBox, string.Empty);
