@@ -11,8 +11,8 @@ namespace Automotive_Refrigerant_Config_Pro
     public class AESDecryption
     {
         /// <summary>
-        /// The reply is whole 16-byte blocks with no padding of its own, so the text ends at the
-        /// first zero byte that fills the last block.
+        /// The reply is whole 16-byte blocks with no padding scheme of its own: the zero bytes that
+        /// fill the last block are dropped from the text.
         /// </summary>
         public string DecryptCBCCipher(byte[] cipher)
         {
