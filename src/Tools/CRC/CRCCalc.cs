@@ -145,15 +145,15 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.CRC
 
                     crcString1.Clear();
                     // The second checksum runs up to length-4, so it covers the first value just
-                    // written. It is stored the same way, with the high byte at length-4 and the
-                    // low byte at length-3.
+                    // written. It is stored low byte first, the low byte at length-4 and the high
+                    // byte at length-3, which brings the checksum up to length-2 to zero.
                     crcString1.Append(_m._engine.getCRC(AppData, (int)(fileHexLength - 4), 0));
                     NullingCRC = crcString1.ToString();
                     ushort _ncrc = Convert.ToUInt16(NullingCRC, 16);
                     NullingCRC = _ncrc.ToString("X");
-                    AppData[fileHexLength - 3] = (byte)((_ncrc) & 0xFF);
-                    _ncrc >>= 8;
                     AppData[fileHexLength - 4] = (byte)((_ncrc) & 0xFF);
+                    _ncrc >>= 8;
+                    AppData[fileHexLength - 3] = (byte)((_ncrc) & 0xFF);
                     _ncrc = (ushort)((AppData[fileHexLength - 4] << 8) | (AppData[fileHexLength - 3]));
 
                     _m._e_.exhaust_pipe("NullingCRC = " + NullingCRC);
