@@ -280,9 +280,9 @@ namespace Automotive_Refrigerant_Config_Pro.UI.UserControls
 
         private void warm_up_time_GotFocus(object sender, RoutedEventArgs e)
         {
-            if (warm_up_time.Text.Contains("minutes"))
+            if (warm_up_time.Text.Contains("seconds"))
             {
-                warm_up_time.Text = warm_up_time.Text.Replace("minutes", "").Trim();
+                warm_up_time.Text = warm_up_time.Text.Replace("seconds", "").Trim();
             }
         }
 
@@ -290,7 +290,7 @@ namespace Automotive_Refrigerant_Config_Pro.UI.UserControls
         {
             if (!string.IsNullOrEmpty(warm_up_time.Text))
             {
-                warm_up_time.Text = warm_up_time.Text.Trim() + " minutes";
+                warm_up_time.Text = warm_up_time.Text.Trim() + " seconds";
             }
         }
 
