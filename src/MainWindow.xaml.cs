@@ -297,7 +297,13 @@ namespace Automotive_Refrigerant_Config_Pro
         /// </summary>
         private void Connect_Click(object sender, RoutedEventArgs e)
         {
-            new Thread(() => Connect()) { IsBackground = true }.Start();
+            new Thread(() =>
+            {
+                if (Connect() && _diagnosticPage >= 0)
+                {
+                    _refreshTimer.Change(0, RefreshPeriod);
+                }
+            }) { IsBackground = true }.Start();
         }
 
         private void Disconnect_Click(object sender, RoutedEventArgs e) => Disconnect(true);
