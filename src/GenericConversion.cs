@@ -165,6 +165,7 @@ namespace Automotive_Refrigerant_Config_Pro
                 throw new FormatException("Invalid hex string format");
             }
 
+            hexValue = hexValue.ToUpperInvariant();
             if (hexValue.Length == 1)
             {
                 hexValue = "0" + hexValue;                
@@ -176,7 +177,7 @@ namespace Automotive_Refrigerant_Config_Pro
 
         public static byte HexToByte(byte hexValue)
         {
-            string hvl = hexValue.ToString();
+            string hvl = hexValue.ToString("X");
 
             if (hvl == null || hvl.Length == 0)
             {

@@ -35,5 +35,18 @@ namespace Automotive_Refrigerant_Config_Pro.Tests
         {
             Assert.Equal("01:02:05", Conversions.DateTimeFromSeconds(3725));
         }
+
+        [Fact]
+        public void ToHex_WritesTheDecimalOverloadAsTheIntOverloadDoes()
+        {
+            Assert.Equal(Conversions.ToHex(171), Conversions.ToHex(171m));
+        }
+
+        [Fact]
+        public void HexToByte_ReadsLowercaseDigits_AndTheByteOverloadAsItsHexValue()
+        {
+            Assert.Equal(0xAB, GenericConversion.HexToByte("ab"));
+            Assert.Equal(0xAB, GenericConversion.HexToByte((byte)0xAB));
+        }
     }
 }

@@ -34,7 +34,7 @@ namespace Automotive_Refrigerant_Config_Pro.Common
 
         public static string ToHex(decimal input)
         {
-            return "0x" + input.ToString("X2") + " ";
+            return "0x" + ((long)input).ToString("X2") + " ";
         }
 
         public static string ToHex(int input)
