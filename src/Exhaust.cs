@@ -131,7 +131,8 @@ namespace Automotive_Refrigerant_Config_Pro
             }
             catch (Exception e)
             {
-                pb("", e);
+                l(e.Message + "\r\n");
+                ex("______" + e + "\r\n");
             }
         }
 
@@ -281,7 +282,7 @@ namespace Automotive_Refrigerant_Config_Pro
             }
             int lineNo = new StackFrame(1, true).GetFileLineNumber();
             string FileName = new StackFrame(1, true).GetFileName();
-            string cmsg = FileName.ToUpper()+" ["+lineNo.ToString()+"]" + msg;
+            string cmsg = FileName?.ToUpper()+" ["+lineNo.ToString()+"]" + msg;
             s(cmsg);
 
             return 0;
@@ -399,7 +400,8 @@ namespace Automotive_Refrigerant_Config_Pro
             }
             catch (Exception exp)
             {
-                pb("Error : ", exp);
+                l(exp.Message + "\r\n");
+                ex("Error : ______" + exp + "\r\n");
             }
         }
 
@@ -501,7 +503,7 @@ namespace Automotive_Refrigerant_Config_Pro
             int secondsSince1970 = BitConverter.ToInt32(b, i + c_LinkerTimestampOffset);
             DateTime dt = new DateTime(1970, 1, 1, 0, 0, 0);
             dt = dt.AddSeconds(secondsSince1970);
-            dt = dt.AddHours(TimeZone.CurrentTimeZone.GetUtcOffset(dt).Hours);
+            dt = dt.Add(TimeZone.CurrentTimeZone.GetUtcOffset(dt));
             return dt;
         }
   
