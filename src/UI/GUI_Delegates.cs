@@ -391,7 +391,7 @@ namespace Automotive_Refrigerant_Config_Pro.UI
                 }
                 else
                 {
-                    datePicker.Value = System.DateTime.Today;
+                    datePicker.Value = System.DateTime.Parse(value);
                 }
             }
             catch (System.Exception e)
@@ -787,7 +787,7 @@ namespace Automotive_Refrigerant_Config_Pro.UI
                 }
                 else
                 {
-                    return gb.Content.ToString();
+                    return gb.Header.ToString();
                 }
             }
             catch (System.Exception e) { _exhaust.exhaust_pipe_big("MT Exception : ", e); return ""; }
