@@ -44,6 +44,10 @@ namespace Automotive_Refrigerant_Config_Pro.UI
         /// <param name="TotalDataCount">total amount of data to send</param>
         public void updateFirmwareTime(DateTime StartTime, double SentDataCount, double TotalDataCount)
         {
+            if (SentDataCount == 0)
+            {
+                return;
+            }
             try
             {
                 var timeRan = DateTime.Now - StartTime;

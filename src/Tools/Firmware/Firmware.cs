@@ -122,8 +122,8 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.Firmware
                 }                
                 else 
                 {
-                    // Other devices return before the UI reset below, but the finally still runs.
-                    return;
+                    // Other devices have no update: the file is closed and the UI reset below runs.
+                    fStream.Close();
                 }
 
                _m._guiDelegates.FirmwareProgress(0);
@@ -155,8 +155,9 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.Firmware
         }
 
         /// <summary>
-        /// Exceptions are caught, logged with the run's state and not rethrown, and early failures
-        /// return normally, so the caller's success-path cleanup runs in every case.
+        /// Exceptions are caught, logged with the run's state and not rethrown; they and the early
+        /// failures show the failed state through UpdateFailed, and the caller's cleanup runs in
+        /// every case.
         /// </summary>
         public void UpdateFirmware(Stream firmwareStream, string _Device, string COM, string filename)
         {
@@ -223,12 +224,13 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.Firmware
                 _m._e_.exhaust_pipe_big("Connecting to Boot loader");
                 _toolsHelpers.UpdateProgress(MessageEnums.ConnectingToInstrument);
 
-                // A result of -1 ends the update with no further message. On 0 the link is
+                // A result of -1 ends the update in the failed state. On 0 the link is
                 // dropped, the user replugs the cable and the link is reopened. Any other value
                 // goes straight to the wait.
                 modbusError = _m._engine.Send_BootLoader_Command();
                 if (modbusError == -1)
                 {
+                    UpdateFailed(this, EventArgs.Empty);
                     return;
                 }
                 else if (modbusError == 0)
@@ -256,10 +258,12 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.Firmware
                 appDataIndex = 0;
 
                 {
-                    // A false result returns without the reboot or the replug prompt.
+                    // A false result shows the failed state and returns without the reboot or the
+                    // replug prompt.
                     flag = _mainProgram.Program_Application(hexLength, appStartIndex, startAddress, PayLoad_Size, payloadData, appData);
                     if (flag == false)
                     {
+                        UpdateFailed(this, EventArgs.Empty);
                         return;
                     }
 
@@ -313,6 +317,7 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.Firmware
                                     "\n\n crcString = " + this.crcString?.ToString() +
                                     "\n\n UpdateFirmware _Device : " + _Device.ToString() + " , COM : " + COM,
                                     ex);
+                UpdateFailed(this, EventArgs.Empty);
             }
         }        
     }

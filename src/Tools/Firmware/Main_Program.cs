@@ -73,7 +73,7 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.Firmware
                 {
                     // Progress is curStep plus the bytes copied so far, including this chunk, over
                     // maxSteps; e.g. 0x100 bytes with curStep 0 and maxSteps 597 shows 42.
-                    _toolsHelpers.updateFirmwareTime(firmwarestarttime, appDataIndex, appendIndex);
+                    _toolsHelpers.updateFirmwareTime(firmwarestarttime, appDataIndex - appEndIndex, hexLength);
                     //////update  progressbar
                     _m._guiDelegates.FirmwareProgress((int)(((_toolsHelpers.curStep + appDataIndex - appEndIndex) * 100) / _toolsHelpers.maxSteps));
                     //////** Send Firmware Packet
@@ -95,9 +95,8 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.Firmware
             }
 
             _m._e_.exhaust_pipe("Total iterations : " + _toolsHelpers.iterations.ToString());
-            // curStep grows by the final buffer index, which equals hexLength when writing began
-            // at index zero.
-            _toolsHelpers.curStep += appDataIndex;
+            // curStep grows by the bytes written, hexLength.
+            _toolsHelpers.curStep += appDataIndex - appEndIndex;
 
             //Write Descriptor Command
             _toolsHelpers.UpdateProgress(MessageEnums.WritingApplicationDescriptor);
