@@ -3429,6 +3429,7 @@ namespace Automotive_Refrigerant_Config_Pro.Engine
             catch (Exception exp)
             {
                 _e_.pc("Setting Configurations Failed due to exception : " + exp.Message, Colors.Red);
+                InstrumentBusyInAnotherProcess = false;
             }
         }
 
