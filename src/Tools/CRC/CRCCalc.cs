@@ -93,15 +93,15 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.CRC
                     _m._e_.exhaust_pipe_colored("Reading Hex File From Location : " + FileName, System.Windows.Media.Colors.RoyalBlue);
                     _m._guiDelegates.SetLabelForeColor(_m._Label_File_CRCSeeder_, System.Windows.Media.Colors.Black);
 
-                    System.IO.File.OpenRead(FileName);
+                    System.IO.File.OpenRead(FileName).Dispose();
 
                     // The reader takes the path from the same text box again rather than from
                     // FileName. It fills AppData, the first in-range address and the span length.
                     ReadIntelHexFromFile(out AppData, out fileStartAddress, out fileHexLength);
                     // Logs the last 23 bytes of the span, highest index first; e.g. with
-                    // fileHexLength 0x100 it prints indices 255 down to 233. It expects a span of
-                    // at least 24 bytes.
-                    for (uint i = fileHexLength - 1; i > fileHexLength - 24; i--)
+                    // fileHexLength 0x100 it prints indices 255 down to 233. A span shorter than 24
+                    // bytes prints nothing.
+                    for (uint i = fileHexLength - 1; i < fileHexLength && i > fileHexLength - 24; i--)
                     {
                         _m._e_.exhaust_pipe_big("[" + ((uint)(i)).ToString() + "]=" + AppData[i].ToString("X"));
                     }
@@ -111,12 +111,12 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.CRC
                     if (_m.Selected_Device == MainWindow.DeviceType.Referigerant_Instrument)
                     {
                         // For the instrument the first checksum length is hexlength2, the count of
-                        // bytes read, not the span. With gaps between records it covers the first
-                        // hexlength2 buffer positions, which include 0xFF gap filler and stop
-                        // short of the span's end.
+                        // bytes read, not the span, less the six bytes written below. With gaps
+                        // between records it covers the first hexlength2 - 6 buffer positions,
+                        // which include 0xFF gap filler and stop short of the span's end.
                         _m._guiDelegates.updateCRCrichtext(" Hex Length : " + hexlength2.ToString() + "[" + hexlength2.ToString("X") + "]" + "\r\n");
 
-                        crcString1.Append(_m._engine.getCRC(AppData, (int)hexlength2, 0));
+                        crcString1.Append(_m._engine.getCRC(AppData, (int)(hexlength2 - 6), 0));
                     }
                     else
                     {
@@ -226,7 +226,7 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.CRC
             startAddress = 0;
             hexLength = 0;
 
-            System.IO.StreamReader objReader;
+            System.IO.StreamReader objReader = null;
             string filePath = _m._guiDelegates.getTexBox(_m._Edit_HexFile_CRCSeeder);
             try
             {
@@ -281,8 +281,7 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.CRC
                             for (byteIndex = 0; byteIndex < length; byteIndex++ )
                             {
                                 // A record that lands past the buffer's end throws here; the catch
-                                // logs the state and the buffer is still returned, with hexLength
-                                // left at zero.
+                                // logs the state and rethrows, so the run fails.
                                 hexData[(int)appDataIndex++] = dataByte[(int)byteIndex];
                             }
 
@@ -295,7 +294,6 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.CRC
                 // span to that record's end even if an earlier record reached higher.
                 hexLength = endAddress;
                 hexLength = hexLength - startAddress;
-                objReader.Close();
             }
             catch (Exception e)
             {
@@ -315,6 +313,11 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.CRC
                                     "\n invalidSpace = " + invalidspace.ToString("X") +
                                     "\n intelHexBaseAddress = " + intelHexBaseAddress.ToString("X") +"\n",
                                     e);
+                throw;
+            }
+            finally
+            {
+                objReader?.Close();
             }
 
             appData = hexData;
@@ -325,8 +328,8 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.CRC
         /// of address offset and two of type, then the data from character 9. Type 04 sets the base
         /// from the next four digits times 0x10000, e.g. "0001" gives 0x10000. Type 00 returns the
         /// count, the offset plus the base, and the decoded bytes in dataByte, which must hold at
-        /// least count bytes. Other types return zero length and address, and the trailing checksum
-        /// digits are never read.
+        /// least count bytes. Other types and lines too short for a record return zero length and
+        /// address, and the trailing checksum digits are never read.
         /// </summary>
         protected void ParseIntelHexLine(string hexLine, out byte length, out uint address, byte[] dataByte)
         {
@@ -337,6 +340,10 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.CRC
 
             address = 0;
             length = 0;
+            if (hexLine.Length < 9)
+            {
+                return;
+            }
             string s = hexLine.Substring(0, 1);
             string_length = hexLine.Substring(1, 2);
             string_offset = hexLine.Substring(3, 4);

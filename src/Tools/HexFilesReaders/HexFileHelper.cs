@@ -18,12 +18,17 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.HexFilesReaders
 
         /// <summary>
         /// Type 04 records set the base and return zero length. Type 00 records return the count,
-        /// base plus offset, and the data in dataByte. Other types return zeros.
+        /// base plus offset, and the data in dataByte. Other types and lines too short for a record
+        /// return zeros.
         /// </summary>
         public void ParseIntelHexLine(string hexLine, out byte length, out uint address, byte[] dataByte)
         {
             address = 0;
             length = 0;
+            if (hexLine.Length < 9)
+            {
+                return;
+            }
             string string_length = hexLine.Substring(1, 2);
             string string_offset = hexLine.Substring(3, 4);
             string string_type = hexLine.Substring(7, 2);
