@@ -177,7 +177,7 @@ namespace Automotive_Refrigerant_Config_Pro.UI.UserControls
 
         private bool ValidateConfigurationInputs()
         {
-            Regex regexAV9 = new Regex("^[a-zA-Z0-9+-/_.\\s]*$");
+            Regex regexAV9 = new Regex("^[a-zA-Z0-9+\\-/_.\\s]*$");
             Match matchAV9;
 
             matchAV9 = regexAV9.Match(ucname_textbox.Text);
