@@ -569,7 +569,6 @@ namespace Automotive_Refrigerant_Config_Pro.Engine
         {
             // -1 is the sentinel for both "no byte waiting" and "port closed"; otherwise the
             // return value is the byte as 0–255.
-            string data = string.Empty;
             int readbyte = -1;
 
             if (_serialPort.IsOpen)
@@ -619,7 +618,6 @@ namespace Automotive_Refrigerant_Config_Pro.Engine
             // Computes the Modbus CRC-16 (initial 0xFFFF, reflected polynomial 0xA001) over
             // message and writes it into CRC, which must hold at least two bytes.
             ushort CRCFull = 0xFFFF;
-            Byte _CRCHigh = 0xFF, _CRCLow = 0xFF;
 
             // length is an end index, not a count: start 2 and length 10 cover message[2] to
             // message[9], and start equal to length leaves the result 0xFFFF.
@@ -646,8 +644,8 @@ namespace Automotive_Refrigerant_Config_Pro.Engine
 
             // The low byte goes into CRC[0] and the high byte into CRC[1], the order in which
             // Modbus frames send it.
-            CRC[1] = _CRCHigh = (Byte)((CRCFull >> 8) & 0xFF);
-            CRC[0] = _CRCLow = (Byte)(CRCFull & 0xFF);
+            CRC[1] = (Byte)((CRCFull >> 8) & 0xFF);
+            CRC[0] = (Byte)(CRCFull & 0xFF);
         }
 
         public short Send_FirmwarePacket(uint flashAddress, uint payloadLength, byte[] payloadData, ref byte[] response)
@@ -755,9 +753,7 @@ namespace Automotive_Refrigerant_Config_Pro.Engine
             // big-endian order, then payloadLength bytes from payloadData starting at index 6.
             // message must hold payloadLength + 6 bytes; with the 38-byte frame from
             // Send_FirmwarePacket, that means at most 32 bytes.
-            byte[] m = new byte[payloadLength + 6];
 
-            byte[] CRC = new byte[2];
             // Only the first two bytes of the command string are used, so CommandSet.WriteProgram
             // must be at least two ASCII characters long.
             byte[] commandBytes = System.Text.Encoding.ASCII.GetBytes(CommandSet.WriteProgram);
@@ -786,7 +782,6 @@ namespace Automotive_Refrigerant_Config_Pro.Engine
             // must hold at least 30 bytes.
             uint fixedValue = 2880154539;
             byte[] m = new byte[30];
-            byte[] CRC = new byte[2];
             // The inverse lets a receiver check the length word: appLength 0x00000100 gives
             // 0xFFFFFEFF, which is stored as FF FE FF FF.
             uint inverseLength = ~appLength;
@@ -869,7 +864,6 @@ namespace Automotive_Refrigerant_Config_Pro.Engine
             sw.Start();
             if (_serialPort.IsOpen)
             {
-                byte[] CRC = new byte[7];
                 byte[] message = new byte[30];
 
                 // Writes all 30 bytes at once; the returned frame has no CRC of its own appended.

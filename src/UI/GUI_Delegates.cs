@@ -762,7 +762,6 @@ namespace Automotive_Refrigerant_Config_Pro.UI
                 return;
             }
             _m.CRCInfo_RTB.AppendText(msg);
-            string str = new System.Windows.Documents.TextRange(_m.CRCInfo_RTB.Document.ContentStart, _m.CRCInfo_RTB.Document.ContentEnd).Text;
 
         }
         public void updateFirmwareInfo_textbox(string msg)

@@ -56,16 +56,12 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.CRC
         {
             try
             {
-                StringBuilder crcString = new StringBuilder(100);
                 StringBuilder crcString1 = new StringBuilder(100);
 
                 int appsize = 0;
                 hexlength2 = 0;
 
                 byte[] AppData = new byte[appsize];
-
-                byte[] fakeByteData = new byte[100];
-                byte[] fakeShortData = new byte[2];
 
                 uint fileStartAddress = 0;
                 uint fileHexLength = 0;
@@ -82,7 +78,6 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.CRC
                     DescriptorAddress = _m._app_settings.Referigerant_App_Descriptor_Address;
                     ApplicationStartAddress = _m._app_settings.Referigerant_App_Start_Address;
                     ApplicationEndAddress = _m._app_settings.Referigerant_App_End_Address;
-                    byte[] payloadData = new byte[_m._app_settings.Referigerant_Payload_Size];
                 }
                
 
@@ -333,7 +328,7 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.CRC
         /// </summary>
         protected void ParseIntelHexLine(string hexLine, out byte length, out uint address, byte[] dataByte)
         {
-            string string_length, string_offset, string_type, string_baseaddress, string_data;            
+            string string_length, string_offset, string_type, string_baseaddress;            
             int i = 0;
             int dataPosition = 0;
             string datapair;
@@ -344,11 +339,9 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.CRC
             {
                 return;
             }
-            string s = hexLine.Substring(0, 1);
             string_length = hexLine.Substring(1, 2);
             string_offset = hexLine.Substring(3, 4);
             string_type = hexLine.Substring(7, 2);
-            int n = hexLine.Length;
 
             if (string_type == "04")
             {

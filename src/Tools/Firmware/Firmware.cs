@@ -112,7 +112,6 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.Firmware
                 fStream = System.IO.File.OpenRead(hexFile);
                 _m._e_.exhaust_pipe_colored("Firmware File : " + hexFile, System.Windows.Media.Colors.RoyalBlue);
 
-                string s;
                 string _Device = "";
 
                 if (_m.Selected_Device == MainWindow.DeviceType.Referigerant_Instrument)
@@ -166,8 +165,6 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.Firmware
             int PayLoad_Size = 0;
             bool flag = false;
 
-            byte[] fakeByteData = new byte[100];
-            byte[] fakeShortData = new byte[2];
             byte[] payloadData = null;
 
             uint startAddress = 0;
