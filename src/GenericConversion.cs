@@ -258,7 +258,7 @@ namespace Automotive_Refrigerant_Config_Pro
 
         public static int GetHexVal(char hex, bool upperCase = true)
         {
-            int val = (int)hex;
+            int val = hex;
             if (upperCase)
             {
                 return val - (val < 58 ? 48 : 55);

@@ -99,7 +99,7 @@ namespace Automotive_Refrigerant_Config_Pro.Common
 
         public static char NibbleToHexAsciiNibble(byte nibble)
         {
-            var value = (int)(nibble & 0x0f);
+            var value = nibble & 0x0f;
             return _hexAsciiNumerals[value];
         }
     }

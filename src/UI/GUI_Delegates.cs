@@ -486,7 +486,7 @@ namespace Automotive_Refrigerant_Config_Pro.UI
                     return cbox.SelectedIndex;
                 }
             }
-            catch (System.Exception e) { _exhaust.exhaust_pipe_big("MT Exception : ", e); return (int)-1; }
+            catch (System.Exception e) { _exhaust.exhaust_pipe_big("MT Exception : ", e); return -1; }
         }
         public int GetComboBoxIndexByValue(ComboBox cbox, string value)
         {
@@ -510,7 +510,7 @@ namespace Automotive_Refrigerant_Config_Pro.UI
                     return ind;
                 }
             }
-            catch (System.Exception e) { _exhaust.exhaust_pipe_big("MT Exception : ", e); return (int)-1; }
+            catch (System.Exception e) { _exhaust.exhaust_pipe_big("MT Exception : ", e); return -1; }
         }
 
         public void SetLabelText(Label lb, string str)

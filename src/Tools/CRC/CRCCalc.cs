@@ -98,7 +98,7 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.CRC
                     // bytes prints nothing.
                     for (uint i = fileHexLength - 1; i < fileHexLength && i > fileHexLength - 24; i--)
                     {
-                        _m._e_.exhaust_pipe_big("[" + ((uint)(i)).ToString() + "]=" + AppData[i].ToString("X"));
+                        _m._e_.exhaust_pipe_big("[" + i.ToString() + "]=" + AppData[i].ToString("X"));
                     }
 
                     _m._e_.exhaust_pipe("Calculating CRC...");

@@ -206,7 +206,7 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.Firmware
                 }
 
                 //** Make the Max Steps Take into Account Firmware Packets + 4 Descriptor Attempts + Packet CRC Calculation Progress
-                _toolsHelpers.maxSteps = (uint)hexLength + 5;
+                _toolsHelpers.maxSteps = hexLength + 5;
 
                 _m._guiDelegates.updateFirmwareInfo_textbox("Hex Length : " + hexLength.ToString("X") + " Bytes\r\n");
 

@@ -106,7 +106,7 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.HexFilesReaders
                             byteIndex = (address - startAddress);
 
                             // Sums copied bytes, so gaps between records are not counted.
-                            totalAppLen += (uint)length;
+                            totalAppLen += length;
 
                             for (uint i = 0; i < length; i++)
                             {
