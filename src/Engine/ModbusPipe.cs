@@ -850,7 +850,7 @@ namespace Automotive_Refrigerant_Config_Pro.Engine
             return 0;
         }
 
-        public short Send_Description_Command(string crc16, uint DescriptorAddress, uint appStart, uint appLength)
+        public short Send_Descriptor_Command(string crc16, uint DescriptorAddress, uint appStart, uint appLength)
         {
             // Returns 0 once ACK arrives within five seconds, otherwise -1. A NAK does not end the
             // wait early, and a crc16 that can't be parsed throws out of this method because the

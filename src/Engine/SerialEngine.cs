@@ -41,7 +41,7 @@ namespace Automotive_Refrigerant_Config_Pro.Engine
     
         public short Send_Descriptor_Command(string crc16, uint DescriptorAddress, uint appStart, uint appLength)
         {
-            return _modbusPipe.Send_Description_Command(crc16, DescriptorAddress, appStart, appLength);
+            return _modbusPipe.Send_Descriptor_Command(crc16, DescriptorAddress, appStart, appLength);
         }
 
         public short Send_BootLoader_Command()

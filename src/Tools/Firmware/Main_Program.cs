@@ -37,24 +37,24 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.Firmware
             uint payloadByte = 0;
             uint address = 0;
             uint total_writen_byte_count = 0;
-            uint appEndIndex = appDataIndex;
+            uint appStartIndex = appDataIndex;
             uint programAddress = startAddress +  appDataIndex;
             DateTime firmwarestarttime = DateTime.Now;
             
             _m._e_.exhaust_pipe_big("Flash address : " + (startAddress + appDataIndex).ToString("X"));
-            uint appendIndex = hexLength + appEndIndex;
+            uint appEndIndex = hexLength + appStartIndex;
             // E.g. hexLength 0x250 and PayLoad_Size 0x100 give chunks of 0x100, 0x100 and 0x50
             // bytes at offsets 0, 0x100 and 0x200 past the first flash address.
-            while (appDataIndex < appendIndex)
+            while (appDataIndex < appEndIndex)
             {
                 _toolsHelpers.iterations++;
-                if ((appendIndex - appDataIndex) > PayLoad_Size)
+                if ((appEndIndex - appDataIndex) > PayLoad_Size)
                 {
                     payloadByte = (uint)PayLoad_Size;
                 }
                 else
                 {
-                    payloadByte = (appendIndex - appDataIndex);
+                    payloadByte = (appEndIndex - appDataIndex);
                 }
 
                 address = startAddress;
@@ -73,9 +73,9 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.Firmware
                 {
                     // Progress is curStep plus the bytes copied so far, including this chunk, over
                     // maxSteps; e.g. 0x100 bytes with curStep 0 and maxSteps 597 shows 42.
-                    _toolsHelpers.updateFirmwareTime(firmwarestarttime, appDataIndex - appEndIndex, hexLength);
+                    _toolsHelpers.updateFirmwareTime(firmwarestarttime, appDataIndex - appStartIndex, hexLength);
                     //////update  progressbar
-                    _m._guiDelegates.FirmwareProgress((int)(((_toolsHelpers.curStep + appDataIndex - appEndIndex) * 100) / _toolsHelpers.maxSteps));
+                    _m._guiDelegates.FirmwareProgress((int)(((_toolsHelpers.curStep + appDataIndex - appStartIndex) * 100) / _toolsHelpers.maxSteps));
                     //////** Send Firmware Packet
 
                     byte[] dataArray = new byte[7];
@@ -96,7 +96,7 @@ namespace Automotive_Refrigerant_Config_Pro.Tools.Firmware
 
             _m._e_.exhaust_pipe("Total iterations : " + _toolsHelpers.iterations.ToString());
             // curStep grows by the bytes written, hexLength.
-            _toolsHelpers.curStep += appDataIndex - appEndIndex;
+            _toolsHelpers.curStep += appDataIndex - appStartIndex;
 
             //Write Descriptor Command
             _toolsHelpers.UpdateProgress(MessageEnums.WritingApplicationDescriptor);
