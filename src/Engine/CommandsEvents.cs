@@ -148,25 +148,24 @@ namespace Automotive_Refrigerant_Config_Pro.Engine
         /// <param name="protocolIndex"></param>
         public void UpdateEncryptionProtocol(int protocolIndex)
         {
-            int currentIndex = (int)encryptionType;
             if (protocolIndex == 0)
             {
-                if (currentIndex == 0 || currentIndex == 2)
+                if (encryptionType == EncryptionType.SAEOFF || encryptionType == EncryptionType.VDAOFF)
                 {
                     encryptionType = EncryptionType.SAEOFF;
                 }
-                else if (currentIndex == 1 || currentIndex == 3)
+                else if (encryptionType == EncryptionType.SAEON || encryptionType == EncryptionType.VDAON)
                 {
                     encryptionType = EncryptionType.SAEON;
                 }
             }
             else if (protocolIndex == 1)
             {
-                if (currentIndex == 0 || currentIndex == 2)
+                if (encryptionType == EncryptionType.SAEOFF || encryptionType == EncryptionType.VDAOFF)
                 {
                     encryptionType = EncryptionType.VDAOFF;
                 }
-                else if (currentIndex == 1 || currentIndex == 3)
+                else if (encryptionType == EncryptionType.SAEON || encryptionType == EncryptionType.VDAON)
                 {
                     encryptionType = EncryptionType.VDAON;
                 }
