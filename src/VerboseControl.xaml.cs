@@ -1,5 +1,5 @@
 /*
- * Appends colored text to the log pane's rich text box, and can be called from any thread. Write
+ * Appends colored text to the verbose pane's rich text box, and can be called from any thread. Write
  * passes the message through updateVebosLog, which can first add a timestamp prefix, into
  * updateVerbosrichtext, and then scrolls to the end. Each helper checks the dispatcher and, if
  * called off the UI thread, re-invokes itself synchronously on it. Exceptions in the writing path
